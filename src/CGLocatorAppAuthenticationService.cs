@@ -43,8 +43,7 @@ namespace SelbeVel
                 foreach (var row in dt)
                 {
                   
-                    var val = row.identifiers;
-                    string hashString = ComputeSha256Hash(val, nonce);
+                    string hashString = ComputeSha256Hash(row.identifiers, nonce);
                     if (hashString.Equals(hash))
                     {
                         return true;
@@ -66,8 +65,7 @@ namespace SelbeVel
                 foreach (var row in dt)
                 {
 
-                    var val = row.identifiers;
-                    string hashString = ComputeSha256Hash(val, nonce);
+                    string hashString = ComputeSha256Hash(row.identifiers, nonce);
                     if (hashString.Equals(hash))
                     {
                         return row.username;
